@@ -2,6 +2,7 @@ using System;
 using GoogleMobileAds;
 using GoogleMobileAds.Api;
 using UnityEngine;
+using ZenteNix.Sudoku;
 
 /// <summary>
 /// Completes Initialized only after every mediation network has reported, then builds the banner

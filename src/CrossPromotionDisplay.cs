@@ -1,6 +1,7 @@
 using System;
 using GPN;
 using UnityEngine;
+using ZenteNix.Sudoku;
 
 public class CrossPromotionDisplay : MonoBehaviour, IStartupInitializable {
 

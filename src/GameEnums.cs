@@ -18,4 +18,5 @@ public enum UIState
     Highlighted = 2,
     Disabled = 3,
     Hinted = 4,
+    Enabled = 5,
 }

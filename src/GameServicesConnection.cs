@@ -1,5 +1,6 @@
 using System;
 using GooglePlayGames;
+using ZenteNix.Sudoku;
 
 public class GameServicesConnection : IStartupInitializable {
 

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using ZenteNix.Sudoku;
 
 public class UpsightInitializer : MonoBehaviour, IStartupInitializable {
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using ZenteNix.UnityExtensions;
 
 namespace ZenteNix.Sudoku
 {

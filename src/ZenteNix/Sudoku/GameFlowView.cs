@@ -159,7 +159,7 @@ namespace ZenteNix.Sudoku
       this.gameResultsView.Refresh();
 
       // We're done reporting analytics for the session.
-      ZenteNix.Sudoku.Metrics.ReportRoundComplete(this.player.GameInProgress.Difficulty);
+      Metrics.ReportRoundComplete(this.player.GameInProgress.Difficulty);
 
       // Update difficulty stats
       {
