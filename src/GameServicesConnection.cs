@@ -7,8 +7,13 @@ public class GameServicesConnection : IStartupInitializable {
 	public Action<IStartupInitializable> Initialized { get; set; }
 
 	public void Initialize(StartupController startupController) {
-		// Reports ready at once, so no sign-in is awaited during startup.
+#if UNITY_ANDROID
+		// Play Games becomes the social platform, and startup goes on once sign-in has answered.
+		PlayGamesPlatform.Activate();
+		UnityEngine.Social.localUser.Authenticate(OnAuthenticated);
+#else
 		Initialized(this);
+#endif
 	}
 	
 	private void OnAuthenticated(bool success) {

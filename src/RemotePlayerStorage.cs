@@ -21,10 +21,19 @@ public class RemotePlayerStorage : IStartupInitializable {
 
 	public void Initialize(StartupController startupController) {
 		localPlayer = startupController.LocalPlayer;
+#if UNITY_ANDROID
+		// Initialization completes in OnGoogleCloudStateLoaded, once slot 0 is loaded and merged.
+		playServicesStateHandler = new GoogleCloudStateHandler { LocalPlayer = localPlayer, StateLoaded = OnGoogleCloudStateLoaded };
+		((PlayGamesPlatform) Social.Active).LoadState(0, playServicesStateHandler);
+#else
 		CheckInitialized();
+#endif
 	}
 	
 	public void Save(Player player) {
+#if UNITY_ANDROID
+		playServicesStateHandler.SavePlayer(player);
+#endif
 	}
 	
 	/// <summary>

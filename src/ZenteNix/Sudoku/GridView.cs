@@ -159,6 +159,15 @@ namespace ZenteNix.Sudoku
         }
 
         /// <summary>
+        /// The grid's own collider takes the touch: the cell view nearest to it (x and y) is picked.
+        /// </summary>
+        private void OnMouseUpAsButton()
+        {
+            var point = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            CellPicked(Enumerable.Range(0, cells.Length).OrderBy(i => new Vector3(cells[i].transform.position.x - point.x, cells[i].transform.position.y - point.y, 0).sqrMagnitude).First());
+        }
+
+        /// <summary>
         /// Maps the cell models to views.
         /// </summary>
         private void MapCells()

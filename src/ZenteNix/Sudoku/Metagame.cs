@@ -16,13 +16,17 @@ namespace ZenteNix.Sudoku
     private IMetagamePlatform metagamePlatform;
 
     /// <summary>
-    /// Starts on the null platform with a no-op handler, so Initialize and Initialized can be
-    /// called before a real platform is assigned.
+    /// Starts on the build's platform (Play Games on Android, else the null platform) with a no-op
+    /// handler, so Initialized can be raised with no outside subscriber.
     /// </summary>
     public Metagame()
     {
       this.Initialized += _ => { };
+#if UNITY_ANDROID
+      this.MetagamePlatform = new AndroidPlatform();
+#else
       this.MetagamePlatform = new NullPlatform();
+#endif
     }
 
     /// <summary>

@@ -75,14 +75,15 @@ namespace ZenteNix.Sudoku {
 		}
 
 		/// <summary>
-		/// Only flags already present here take the later time; flags seen only in other are not
-		/// added.
+		/// Flags seen only in other are added; flags in both take the later time.
 		/// </summary>
 		public void Merge(SeenFlags other) {
 			foreach (KeyValuePair<string, long> kvp in other.Flags) {
 				long oldTime;
 				if (flags.TryGetValue(kvp.Key, out oldTime)) {
 					flags[kvp.Key] = Math.Max(oldTime, kvp.Value);
+				} else {
+					flags[kvp.Key] = kvp.Value;
 				}
 			}
 		}
