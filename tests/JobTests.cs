@@ -108,6 +108,7 @@ public class JobTests : SceneTest
         Assert.Equal(Cells + cell + "/Incorrect(Clone)/Text \"+5s\"", Show(Cells + cell + "/Incorrect(Clone)/Text"));
         Assert.Equal((int)UIState.Disabled, Parameter("Session/Gameplay/Panels/Numbers/" + wrong, "CurrentUIState"));
         TapDigit(WrongDigit(cell, 1));
+        TapDigit(wrong);
         Assert.InRange(Player.GameInProgress.TotalTime - time, 15, 15.5);
 
         TapDigit(digit);
