@@ -26,7 +26,10 @@ public abstract class SceneTest : IDisposable
     public void Dispose()
     {
         Console.SetOut(console);
-        Directory.Delete(DataPath, true);
+        if (Directory.Exists(DataPath))
+        {
+            Directory.Delete(DataPath, true);
+        }
     }
 
     protected Player Player

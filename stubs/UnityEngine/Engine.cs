@@ -224,12 +224,12 @@ namespace UnityEngine
                 {
                     DestroyNow(child.gameObject);
                 }
+                foreach (var component in gameObject.components.Where(c => c.awoken))
+                {
+                    Invoke(component, "OnDestroy");
+                }
                 foreach (var component in gameObject.components)
                 {
-                    if (component.awoken)
-                    {
-                        Invoke(component, "OnDestroy");
-                    }
                     component.destroyed = true;
                 }
                 gameObject.transform.parent = null;
