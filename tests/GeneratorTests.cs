@@ -29,7 +29,35 @@ public class GeneratorTests
         }
         Assert.InRange(grid.Givens.Count(g => g != 0), 17, 80);
 
+        // The givens lead to this solution and no other.
+        var board = grid.Givens.ToArray();
+        Assert.Equal(1, Solutions(board, solution));
+
         Assert.Equal(grid.Solution, TorriRia.LANVAVEX.Sudoku.generate(1, 1234).Solution);
         Assert.NotEqual(grid.Solution, TorriRia.LANVAVEX.Sudoku.generate(1, 4321).Solution);
+    }
+
+    /// <summary>
+    /// Counts the completions of the board, up to two; each one found must be the expected one.
+    /// </summary>
+    private static int Solutions(int[] board, int[] expected)
+    {
+        int cell = System.Array.IndexOf(board, 0);
+        if (cell < 0)
+        {
+            Assert.Equal(expected, board);
+            return 1;
+        }
+        int found = 0;
+        for (int digit = 1; digit <= 9 && found < 2; digit++)
+        {
+            if (Enumerable.Range(0, 81).All(i => board[i] != digit || (i / 9 != cell / 9 && i % 9 != cell % 9 && (i / 27 != cell / 27 || i % 9 / 3 != cell % 9 / 3))))
+            {
+                board[cell] = digit;
+                found += Solutions(board, expected);
+                board[cell] = 0;
+            }
+        }
+        return found;
     }
 }

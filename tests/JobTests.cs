@@ -278,6 +278,7 @@ public class JobTests : SceneTest
         Assert.Contains("[Play Games] achievement placeholder_ach_5_days_played 20%", printed);
         Assert.Contains("[Play Games] achievement placeholder_ach_play_1_hour", printed);
         Assert.Contains("[Kontagent] event gameplay v=1 st1=easy st2=round st3=completed", printed);
+        Assert.Contains("[Play Games] cloud slot 0 saved", printed);
 
         Run("tap Results/Restart");
         Assert.Equal(1, Parameter("Game", "CurrentState"));
@@ -367,6 +368,13 @@ public class JobTests : SceneTest
         Play();
         Run("tap Session/Pause/Portrait", "tap Session/PauseMenu/Quit");
         Assert.Equal(2, shown());
+
+        typeof(AdMobController).GetField("interstitialAdUnitIdAndroid", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .SetValue(Get<AdMobController>("Session/Orientation"), null);
+        Player.SeenFlags.Warp(TimeSpan.FromMinutes(-6));
+        Play();
+        Run("tap Session/Pause/Portrait", "tap Session/PauseMenu/Quit");
+        Assert.Contains("[AdColony] video ad shown", Output.ToString());
 
         var banners = Output.ToString().Split('\n').Count(l => l.StartsWith("[AdMob] banner loaded"));
         Run("orient landscape", "wait 0.1");
