@@ -10,8 +10,6 @@ using ZenteNix.Sudoku;
 /// </summary>
 public class GameplayRuleTests : SceneTest
 {
-    private const string Cells = "Session/Gameplay/Grid/Cell ";
-
     [Fact]
     public void Digits_FillTheLastCellOfAScopeAfterADelayAndLightTheCompletedScopes()
     {

@@ -9,8 +9,6 @@ using ZenteNix.UnityExtensions;
 /// </summary>
 public class HelperTests : SceneTest
 {
-    private const string Cells = "Session/Gameplay/Grid/Cell ";
-
     [Fact]
     public void Job16_UnityHelpers_FeedbackRemovesItselfMaterialsAreTintedAndPlatformObjectsChosen()
     {

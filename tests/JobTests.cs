@@ -10,8 +10,6 @@ using ZenteNix.Sudoku;
 /// </summary>
 public class JobTests : SceneTest
 {
-    private const string Cells = "Session/Gameplay/Grid/Cell ";
-
     [Fact]
     public void Job01_Start_RunsTheChainInOrderThenShowsTheMenuOrResumesTheRound()
     {

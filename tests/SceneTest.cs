@@ -13,6 +13,8 @@ using ZenteNix.Sudoku;
 /// </summary>
 public abstract class SceneTest : IDisposable
 {
+    protected const string Cells = "Session/Gameplay/Grid/Cell ";
+
     private readonly TextWriter console = Console.Out;
     protected readonly StringWriter Output = new StringWriter();
     protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "sudoku-tests-" + Guid.NewGuid());
@@ -95,7 +97,7 @@ public abstract class SceneTest : IDisposable
 
     protected void TapCell(int index)
     {
-        Run("tap Session/Gameplay/Grid/Cell " + index);
+        Run("tap " + Cells + index);
     }
 
     protected void TapDigit(int digit)
