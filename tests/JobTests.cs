@@ -193,6 +193,7 @@ public class JobTests : SceneTest
         Assert.Equal(1, Parameter("Game", "CurrentState"));
         Assert.Null(Player.GameInProgress);
         Assert.Equal(played, LocalPlayerStorage.Load().StatsByDifficulty[(int)Difficulty.Easy].TotalTime);
+        Assert.Equal("Menu/Easy/Played \"3s\"", Show("Menu/Easy/Played"));
     }
 
     [Fact]
@@ -228,17 +229,24 @@ public class JobTests : SceneTest
         Assert.Equal(true, Parameter("Session/Notes", "Shown"));
         Run("tap Session/Notes/Close", "tap Session/Pause/Portrait", "tap Session/PauseMenu/Quit");
 
-        var fresh = new Player();
-        Start(fresh);
-        Run("tap Menu/HowToPlay");
+        // How to play from the pause menu of a first round keeps the timer stopped until Close.
+        Start(new Player());
+        Run("tap Menu/Easy/Play", "tap Session/Intro/Close", "wait 1", "tap Session/Pause/Portrait", "tap Session/PauseMenu/HowToPlay");
         Assert.True(Player.SeenFlags.HasSeen("ftueDialogIntro") && Player.SeenFlags.HasSeen("ftueDialogHighlightDigit") && Player.SeenFlags.HasSeen("ftueDialogAnnotations"));
         foreach (var dialog in new[] { "Intro", "Highlighting", "Notes" })
         {
-            Assert.Equal(true, Parameter("Session/" + dialog, "Shown"));
-            Run("tap Session/" + dialog + "/Close");
-            Assert.Equal(false, Parameter("Session/" + dialog, "Shown"));
+            Assert.Equal(true, Parameter("HowToPlay/" + dialog, "Shown"));
+            Run("tap HowToPlay/" + dialog + "/Close");
+            Assert.Equal(false, Parameter("HowToPlay/" + dialog, "Shown"));
         }
+        Run("wait 3");
+        Assert.Equal("Session/Timer \"0:01\"", Show("Session/Timer"));
+        Run("tap Session/PauseMenu/Close", "wait 1");
+        Assert.Equal("Session/Timer \"0:02\"", Show("Session/Timer"));
         Assert.Contains("[Kontagent] event screen v=1 st1=help st2=accessed", Output.ToString());
+
+        Run("tap Session/Pause/Portrait", "tap Session/PauseMenu/Quit", "tap Menu/HowToPlay");
+        Assert.Equal(true, Parameter("HowToPlay/Intro", "Shown"));
     }
 
     [Fact]

@@ -226,6 +226,8 @@ namespace ZenteNix.Sudoku
 
       this.CheckFtueCompletion();
 
+      this.mainMenuView.Refresh();
+
       this.player.GameInProgress = null;
 
       this.SavePlayer(true);
