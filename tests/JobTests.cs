@@ -227,7 +227,7 @@ public class JobTests : SceneTest
             TapDigit(Grid.Cells[cell].Solution);
         }
         Assert.Equal(true, Parameter("Session/Notes", "Shown"));
-        Run("tap Session/Notes/Close", "tap Session/Pause/Portrait", "tap Session/PauseMenu/Quit");
+        Run("tap Session/Notes/Close");
 
         // How to play from the pause menu of a first round keeps the timer stopped until Close.
         Start(new Player());
