@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using GoogleMobileAds;
 using GoogleMobileAds.Api;
 using UnityEngine;
@@ -65,10 +66,10 @@ public class AdMobController : MonoBehaviour, IStartupInitializable {
 	}
 
 	public void Initialize(StartupController startupController) {
-		if (mediationNetworks.Length > 0) {
+		if (mediationNetworks.OfType<IStartupInitializable>().Any()) {
 			foreach (MonoBehaviour network in mediationNetworks) {
-				// Count check below compares against all entries, so a network that is not
-				// IStartupInitializable keeps initialization from finishing.
+				// Only IStartupInitializable networks are waited for; the count check below
+				// compares against them alone.
 				if (network is IStartupInitializable) {
 					(network as IStartupInitializable).Initialized += OnMediationNetworkInitialized;
 					(network as IStartupInitializable).Initialize(startupController);
@@ -83,7 +84,7 @@ public class AdMobController : MonoBehaviour, IStartupInitializable {
 	private void OnMediationNetworkInitialized(IStartupInitializable sender) {
 		// Unsubscribed so a repeat report from one network cannot count twice.
 		sender.Initialized -= OnMediationNetworkInitialized;
-		if (++initializedMediationNetworksCount == mediationNetworks.Length) {
+		if (++initializedMediationNetworksCount == mediationNetworks.OfType<IStartupInitializable>().Count()) {
 			CreateBanner();
 			CreateInterstitial();
 			if (Initialized != null) Initialized(this);

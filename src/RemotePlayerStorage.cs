@@ -112,9 +112,9 @@ public class RemotePlayerStorage : IStartupInitializable {
 		/// the resolved state.
 		/// </summary>
 		public byte[] OnStateConflict(int slot, byte[] localData, byte[] serverData) {
-			if (localData != null && serverData != null) {
-				Player localPlayer = PlayerFromBytes(localData);
-				Player remotePlayer = PlayerFromBytes(serverData);
+			if (localData != null || serverData != null) {
+				Player localPlayer = localData != null ? PlayerFromBytes(localData) : null;
+				Player remotePlayer = serverData != null ? PlayerFromBytes(serverData) : null;
 				if (localPlayer != null) {
 					localPlayer.Merge(remotePlayer);
 				} else {

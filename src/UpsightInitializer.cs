@@ -30,7 +30,7 @@ public class UpsightInitializer : MonoBehaviour, IStartupInitializable {
 		#elif UNITY_ANDROID
 			activeApiKey = environment.AndroidApiKey;
 		#endif
-		if (activeApiKey != null) {
+		if (!string.IsNullOrEmpty(activeApiKey)) {
 			if (environment.IsDebug) {
 				KontagentBinding.enableDebug();
 			}

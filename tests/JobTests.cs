@@ -289,6 +289,27 @@ public class JobTests : SceneTest
         Run("tap Results/Restart");
         Assert.Equal(1, Parameter("Game", "CurrentState"));
         Assert.Equal("Menu/Easy/Completed \"1\"", Show("Menu/Easy/Completed"));
+
+        // A quicker round shows its own time as the best.
+        Play();
+        last = EmptyCell();
+        FillAllBut(last);
+        TapCell(last);
+        TapDigit(Grid.Cells[last].Solution);
+        Run("wait 2");
+        Assert.Equal("Results/Best \"0:00\"", Show("Results/Best"));
+
+        // A round quit in the delay before its results ends there; the next round goes on.
+        Run("tap Results/Restart");
+        Play();
+        last = EmptyCell();
+        FillAllBut(last);
+        TapCell(last);
+        TapDigit(Grid.Cells[last].Solution);
+        Run("tap Session/Pause/Portrait", "tap Session/PauseMenu/Quit");
+        Play();
+        Run("wait 2");
+        Assert.Equal(2, Parameter("Game", "CurrentState"));
     }
 
     [Fact]
@@ -336,6 +357,12 @@ public class JobTests : SceneTest
         Assert.Equal(9, cloud.StatsByDifficulty[(int)Difficulty.Hard].TotalCompleted);
         Assert.Equal(1, cloud.StatsByDifficulty[(int)Difficulty.Easy].TotalAttempted);
         Assert.Equal(9, Player.StatsByDifficulty[(int)Difficulty.Hard].TotalCompleted);
+
+        // A conflict where only the server copy holds data keeps that copy's progress.
+        other.StatsByDifficulty[(int)Difficulty.Expert].TotalCompleted = 4;
+        var handler = (GooglePlayGames.BasicApi.OnStateLoadedListener)typeof(RemotePlayerStorage).GetField("playServicesStateHandler", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Get<StartupController>("Startup").RemotePlayer);
+        var resolved = handler.OnStateConflict(0, null, System.Text.Encoding.UTF8.GetBytes(PlayerSerializer.Serialize(other)));
+        Assert.Equal(4, PlayerSerializer.Deserialize(System.Text.Encoding.UTF8.GetString(resolved)).StatsByDifficulty[(int)Difficulty.Expert].TotalCompleted);
     }
 
     [Fact]

@@ -327,7 +327,7 @@ namespace UnityEngine
 
         internal static void StopCoroutine(MonoBehaviour owner, string name)
         {
-            foreach (var coroutine in coroutines.Where(c => c.Owner == owner && c.Name == name))
+            foreach (var coroutine in coroutines.Where(c => c.Owner == owner && (name == null || c.Name == name)))
             {
                 coroutine.Stopped = true;
             }

@@ -177,6 +177,11 @@ namespace UnityEngine
         {
             Engine.StopCoroutine(this, methodName);
         }
+
+        public void StopAllCoroutines()
+        {
+            Engine.StopCoroutine(this, null);
+        }
     }
 
     public class Transform : Component

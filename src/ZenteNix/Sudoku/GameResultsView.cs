@@ -59,9 +59,9 @@ namespace ZenteNix.Sudoku
                 // Stats are indexed by the difficulty's enum value.
                 var currentDifficultyStats = player.StatsByDifficulty[(int)player.GameInProgress.Difficulty];
 
-                // A best time of -1 means no earlier record, so this run's time is shown as the
-                // best.
-                bestTimeText.SetTime((int)currentDifficultyStats.BestTime == -1 ? player.GameInProgress.TotalTime : currentDifficultyStats.BestTime);
+                // The stats are not updated yet: with no earlier record (-1) or a faster run, this
+                // run's time is shown as the best.
+                bestTimeText.SetTime((int)currentDifficultyStats.BestTime == -1 || player.GameInProgress.TotalTime < currentDifficultyStats.BestTime ? player.GameInProgress.TotalTime : currentDifficultyStats.BestTime);
 
                 // A new best is shown for a first completion or a strictly faster time; a tie does
                 // not count.

@@ -89,11 +89,12 @@ namespace ZenteNix.Sudoku
         }
 
         /// <summary>
-        /// Clears selection, highlight, wrong-guess count and completion so a new or reloaded grid
-        /// starts fresh, then redraws.
+        /// Stops pending fills and a pending Completed, clears selection, highlight, wrong-guess
+        /// count and completion so a new or reloaded grid starts fresh, then redraws.
         /// </summary>
         public void Reset()
         {
+            this.StopAllCoroutines();
             this.HighlightedDigit = -1;
             this.gridView.SelectedCellIndex = -1;
             this.digitPanels.SelectedCellIndex = -1;
@@ -473,6 +474,13 @@ namespace ZenteNix.Sudoku
                 // is listed twice, but the second SolveCell is skipped because the cell is already
                 // solved.
                 yield return StartCoroutine(Delay(autoSolveDelay));
+                // A selected cell filled here is deselected, as a cell holding a digit never stays
+                // selected.
+                if (this.gridView.SelectedCellIndex == index)
+                {
+                    this.gridView.SelectedCellIndex = -1;
+                    this.digitPanels.SelectedCellIndex = -1;
+                }
                 this.SolveCell(index, false);
             }
         }

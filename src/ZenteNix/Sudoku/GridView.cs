@@ -20,7 +20,7 @@ namespace ZenteNix.Sudoku
         /// <summary>
         /// -1 turns highlighting off. Any other value, 0 included, is compared with cell guesses.
         /// </summary>
-        private int highlightedDigit;
+        private int highlightedDigit = -1;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="GridView"/> class.
