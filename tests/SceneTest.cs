@@ -90,9 +90,9 @@ public abstract class SceneTest : IDisposable
         return Get<Animator>(path).Parameters.TryGetValue(name, out value) ? value : null;
     }
 
-    protected int EmptyCell(int skip = 0)
+    protected int EmptyCell()
     {
-        return Enumerable.Range(0, 81).Where(i => Grid.Cells[i].Guess == 0).Skip(skip).First();
+        return Enumerable.Range(0, 81).First(i => Grid.Cells[i].Guess == 0);
     }
 
     protected void TapCell(int index)
