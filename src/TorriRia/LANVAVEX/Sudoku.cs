@@ -140,19 +140,19 @@ namespace TorriRia.LANVAVEX
 
                 for (int nCell = 0; nCell < 81; ++nCell)
                 {
-                    int num2 = (int) (nCell/9f);
-                    int num3 = nCell%9;
+                    int row = nCell/9;
+                    int column = nCell%9;
                     miArrCellBits[nCell] = 0;
-                    miArrCellToDim[0][nCell] = num2;
-                    miArrCellToDim[1][nCell] = num3;
+                    miArrCellToDim[0][nCell] = row;
+                    miArrCellToDim[1][nCell] = column;
                     miArrGrid[nCell] = 0;
                     miArrCellStack[nCell] = 0;
                     miArrSecondaryGrid[nCell] = 0;
                     // Example: cell 23 is row 2, column 5, box 0*3+1 = 1. Cell 40 is row 4, column
                     // 4, box 4.
-                    int num5 = (int) (num2/(float) nBoxRow);
-                    int num6 = (int) (num3/(float) nBoxCol);
-                    miArrCellToDim[2][nCell] = num5*nBoxRow + num6;
+                    int boxRow = row/nBoxRow;
+                    int boxColumn = column/nBoxCol;
+                    miArrCellToDim[2][nCell] = boxRow*nBoxRow + boxColumn;
                     miArrcellVCENum[nCell] = new int[10];
                     for (int index = 0; index <= 9; ++index)
                     {
@@ -168,7 +168,7 @@ namespace TorriRia.LANVAVEX
 
                 // The bit loop runs to 9, so code 512 maps to the single value 10. Masks from
                 // dimBits never exceed 511.
-                for (int upperBound = 512, code = 0; code <= upperBound; ++code)
+                for (int code = 0; code <= 512; ++code)
                 {
                     List<int> list = new List<int>();
                     for (int index = 0; index <= 9; ++index)
@@ -182,20 +182,20 @@ namespace TorriRia.LANVAVEX
                     miArrCodeToCount[code] = miArrCodeToValues[code].Length;
                 }
 
-                for (int index1 = 0; index1 < 3; ++index1)
+                for (int iD = 0; iD < 3; ++iD)
                 {
-                    miArrDimCells[index1] = new int[9][];
-                    for (int index2 = 0; index2 < 9; ++index2)
+                    miArrDimCells[iD] = new int[9][];
+                    for (int iCons = 0; iCons < 9; ++iCons)
                     {
                         List<int> list = new List<int>();
-                        for (int index3 = 0; index3 < 81; ++index3)
+                        for (int nCell = 0; nCell < 81; ++nCell)
                         {
-                            if (miArrCellToDim[index1][index3] == index2)
+                            if (miArrCellToDim[iD][nCell] == iCons)
                             {
-                                list.Add(index3);
+                                list.Add(nCell);
                             }
                         }
-                        miArrDimCells[index1][index2] = list.ToArray();
+                        miArrDimCells[iD][iCons] = list.ToArray();
                     }
                 }
 
@@ -274,11 +274,11 @@ namespace TorriRia.LANVAVEX
             private void removeNumber()
             {
                 int nLastCellIndex = miArrCellStack[--numFilledCells];
-                int num2 = miArrGrid[nLastCellIndex];
+                int nLastNumber = miArrGrid[nLastCellIndex];
 
                 for (int index = 0; index < 3; ++index)
                 {
-                    dimBits[index][miArrCellToDim[index][nLastCellIndex]] |= miArrRemoveCodes[num2];
+                    dimBits[index][miArrCellToDim[index][nLastCellIndex]] |= miArrRemoveCodes[nLastNumber];
                 }
                 miArrGrid[nLastCellIndex] = 0;
             }
@@ -291,19 +291,19 @@ namespace TorriRia.LANVAVEX
             {
                 // Starts above the largest possible count of 9, so the first empty cell always
                 // qualifies.
-                int num1 = 10;
+                int minCount = 10;
                 int nSelCell = -1;
                 // The random start point decides ties: the first cell reached from the offset
                 // wins.
-                int num2 = this.rng.Next(0, 81);
+                int startOffset = this.rng.Next(0, 81);
                 for (int index = 0; index < 81; ++index)
                 {
-                    int nCell = (index + num2)%81;
+                    int nCell = (index + startOffset)%81;
                     if (miArrGrid[nCell] == 0)
                     {
                         int codeVal = getCellBits(nCell);
                         int count = miArrCodeToCount[codeVal];
-                        if (count < num1)
+                        if (count < minCount)
                         {
                             if (count == 0)
                             {
@@ -311,7 +311,7 @@ namespace TorriRia.LANVAVEX
                             }
                             else
                             {
-                                num1 = count;
+                                minCount = count;
                                 nSelCell = nCell;
                             }
                         }
@@ -330,10 +330,10 @@ namespace TorriRia.LANVAVEX
                 {
                     // The bound is read before the decrement. Example: with nLen = 5, j is drawn
                     // from 0..4 and swapped with index 4.
-                    int tmpLen = rng.Next(0, nLen--);
+                    int j = rng.Next(0, nLen--);
                     int tmpArr = arrayData[nLen];
-                    arrayData[nLen] = arrayData[tmpLen];
-                    arrayData[tmpLen] = tmpArr;
+                    arrayData[nLen] = arrayData[j];
+                    arrayData[j] = tmpArr;
                 }
                 return arrayData;
             }
@@ -365,8 +365,8 @@ namespace TorriRia.LANVAVEX
                     }
                     if (miDiffLevelWanted >= 3)
                     {
-                        bool result2 = tryByVCE(false);
-                        if (!result2)
+                        bool bSuccess = tryByVCE(false);
+                        if (!bSuccess)
                         {
                             solveValue = 2;
                             break;
@@ -764,7 +764,7 @@ namespace TorriRia.LANVAVEX
                 }
                 shuffleArray(ref allPossibleHints, nPatternSize);
                 // Example: bounds 10 and 14 give 12, which becomes 14 with the adjustment below.
-                int nHints = (int) ((nHintsAtleast + nHintsAtmost)/2.0f);
+                int nHints = (nHintsAtleast + nHintsAtmost)/2;
                 if (miDiffLevelWanted > 2)
                 {
                     nHints += 2;
@@ -846,11 +846,11 @@ namespace TorriRia.LANVAVEX
                         int nHintCell = allPossibleHints[nCell];
                         miArrGrid[nHintCell] = miArrSecondaryGrid[nHintCell];
                         miArrSecondaryGrid[nHintCell] *= -1;
-                        int i80_nHintCell = 80 - nHintCell;
-                        if (i80_nHintCell != nHintCell)
+                        int nSymmetricCell = 80 - nHintCell;
+                        if (nSymmetricCell != nHintCell)
                         {
-                            miArrGrid[i80_nHintCell] = miArrSecondaryGrid[i80_nHintCell];
-                            miArrSecondaryGrid[i80_nHintCell] *= -1;
+                            miArrGrid[nSymmetricCell] = miArrSecondaryGrid[nSymmetricCell];
+                            miArrSecondaryGrid[nSymmetricCell] *= -1;
                         }
                     }
                     return true;
@@ -891,15 +891,15 @@ namespace TorriRia.LANVAVEX
                 string theString = string.Empty;
                 string bitsString = " ";
 
-                for (int index1 = 0; index1 < 81; ++index1)
+                for (int index = 0; index < 81; ++index)
                 {
-                    if ((index1%9 == 0) && (index1 != 0))
+                    if ((index%9 == 0) && (index != 0))
                     {
                         theString += "\n";
                         bitsString += "\n";
                     }
-                    theString = theString + miArrGrid[index1].ToString() + " ";
-                    bitsString = bitsString + miArrCellBits[index1].ToString() + " ";
+                    theString = theString + miArrGrid[index].ToString() + " ";
+                    bitsString = bitsString + miArrCellBits[index].ToString() + " ";
                 }
                 theString = theString + "\n" + bitsString;
                 return theString;
@@ -997,17 +997,17 @@ namespace TorriRia.LANVAVEX
                 for (int cellNumber = 0; cellNumber < 81; cellNumber++)
                 {
                     boardCellInf[cellNumber] = new int[81];
-                    for (int cellNum2 = 0; cellNum2 < 81; cellNum2++)
+                    for (int otherCell = 0; otherCell < 81; otherCell++)
                     {
-                        boardCellInf[cellNumber][cellNum2] = 0;
+                        boardCellInf[cellNumber][otherCell] = 0;
                     }
                     for (int iD = 0; iD < 3; iD++)
                     {
                         int nCons = miArrCellToDim[iD][cellNumber];
                         for (int index = 0; index < 9; index++)
                         {
-                            int nCellNum3 = miArrDimCells[iD][nCons][index];
-                            boardCellInf[cellNumber][nCellNum3] = 1;
+                            int nUnitCell = miArrDimCells[iD][nCons][index];
+                            boardCellInf[cellNumber][nUnitCell] = 1;
                         }
                     }
                     // The unit loops mark the cell itself, so it is cleared here, leaving 20 peers
