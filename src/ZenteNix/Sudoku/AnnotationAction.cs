@@ -42,8 +42,7 @@ namespace ZenteNix.Sudoku
         public static AnnotationAction FromSingleAdd(int cellIndex, int annotation)
         {
             var action = new AnnotationAction();
-            action.
-            CellIndex = cellIndex;
+            action.CellIndex = cellIndex;
             action.Annotations.Add(annotation);
             action.Added = true;
 
@@ -52,9 +51,9 @@ namespace ZenteNix.Sudoku
 
         public static AnnotationAction FromSingleRemove(int cellIndex, int annotation)
         {
-            var span = FromSingleAdd(cellIndex, annotation);
-            span.Added = false;
-            return span;
+            var action = FromSingleAdd(cellIndex, annotation);
+            action.Added = false;
+            return action;
         }
 
         /// <summary>
