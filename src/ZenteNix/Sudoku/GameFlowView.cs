@@ -178,8 +178,8 @@ namespace ZenteNix.Sudoku
         }
         else
         {
-          float oldCompleted = (float)(difficultyStats.TotalCompleted - 1);
-          float newCompleted = (float)difficultyStats.TotalCompleted;
+          float oldCompleted = difficultyStats.TotalCompleted - 1;
+          float newCompleted = difficultyStats.TotalCompleted;
           // Running mean; for example an average of 100 over 3 runs plus a 60 second run gives
           // 100*3/4 + 60/4 = 90.
           difficultyStats.AverageTime = (difficultyStats.AverageTime * (oldCompleted / newCompleted)) + (this.player.GameInProgress.TotalTime * (1f / newCompleted));
@@ -278,13 +278,13 @@ namespace ZenteNix.Sudoku
       var difficultyStats = this.player.StatsByDifficulty[(int)difficulty];
 
       // Save our best time to the leaderboard
-      Metagame.Instance.ReportScore((long)this.player.GameInProgress.TotalTime, ZenteNix.Sudoku.Metagame.GetLeaderboardIdForDifficulty(difficulty));
+      Metagame.Instance.ReportScore((long)this.player.GameInProgress.TotalTime, Metagame.GetLeaderboardIdForDifficulty(difficulty));
 
       // Complete 1 puzzle achievements
-      Metagame.Instance.ReportAchievement(1, 1, ZenteNix.Sudoku.Metagame.GetCompleteAchievementForDifficulty(difficulty));
+      Metagame.Instance.ReportAchievement(1, 1, Metagame.GetCompleteAchievementForDifficulty(difficulty));
 
       // Complete 25 puzzle achievements
-      Metagame.Instance.ReportAchievement(difficultyStats.TotalCompleted, 25, ZenteNix.Sudoku.Metagame.GetComplete25AchiementForDifficulty(difficulty));
+      Metagame.Instance.ReportAchievement(difficultyStats.TotalCompleted, 25, Metagame.GetComplete25AchiementForDifficulty(difficulty));
 
       // Consecutive perfects achievements
       if (this.player.GameInProgress.Grid.Flawless)
@@ -322,7 +322,7 @@ namespace ZenteNix.Sudoku
           Metagame.Instance.ReportAchievement(
             this.player.ConsecutiveCompletedPuzzleDays,
             5,
-            ZenteNix.Sudoku.Metagame.GetConsecutiveCompletedPuzzleDaysAchievement());
+            Metagame.GetConsecutiveCompletedPuzzleDaysAchievement());
         }
         else if (daysSinceLastCompleted > 1)
         {

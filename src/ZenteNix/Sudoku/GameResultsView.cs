@@ -61,11 +61,11 @@ namespace ZenteNix.Sudoku
 
                 // The stats are not updated yet: with no earlier record (-1) or a faster run, this
                 // run's time is shown as the best.
-                bestTimeText.SetTime((int)currentDifficultyStats.BestTime == -1 || player.GameInProgress.TotalTime < currentDifficultyStats.BestTime ? player.GameInProgress.TotalTime : currentDifficultyStats.BestTime);
+                bestTimeText.SetTime(currentDifficultyStats.BestTime == -1 || player.GameInProgress.TotalTime < currentDifficultyStats.BestTime ? player.GameInProgress.TotalTime : currentDifficultyStats.BestTime);
 
                 // A new best is shown for a first completion or a strictly faster time; a tie does
                 // not count.
-                StartCoroutine(ShowBadges((int)currentDifficultyStats.BestTime == -1 ||
+                StartCoroutine(ShowBadges(currentDifficultyStats.BestTime == -1 ||
                 player.GameInProgress.TotalTime < currentDifficultyStats.BestTime, player.GameInProgress.Grid.Flawless));
 
                 bestTimeLabel.gameObject.SetActive(true);
