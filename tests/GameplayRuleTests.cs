@@ -15,7 +15,7 @@ public class GameplayRuleTests : SceneTest
     {
         Start();
         Play();
-        var first = EmptyCell();
+        var first = Enumerable.Range(0, 81).First(i => Grid.Cells[i].Guess == 0 && Grid.GetRow(Grid.GetRowFromIndex(i)).Count(j => Grid.Cells[j].Guess == 0) > 1);
         var second = Enumerable.Range(0, 81).Where(i => i != first && Grid.GetRowFromIndex(i) == Grid.GetRowFromIndex(first)).First(i => Grid.Cells[i].Guess == 0);
         var other = Enumerable.Range(0, 81).First(i => Grid.Cells[i].Guess == 0 && !Grid.GetInfluences(first).Contains(i) && !Grid.GetInfluences(second).Contains(i) && i != first);
         FillAllBut(first, second, other);

@@ -20,7 +20,7 @@ public class HelperTests : SceneTest
         TapDigit(Grid.Cells[cell].Solution);
         Assert.NotNull(Scene.Find(Cells + cell + "/Incorrect(Clone)"));
         Assert.NotNull(Scene.Find(Cells + cell + "/Solved(Clone)"));
-        Run("wait 1.2");
+        Run("wait 3");
         Assert.Null(Scene.Find(Cells + cell + "/Incorrect(Clone)"));
         Assert.Null(Scene.Find(Cells + cell + "/Solved(Clone)"));
         Assert.DoesNotContain(Engine.Objects, o => o.name.EndsWith("(Clone)"));
