@@ -48,7 +48,7 @@ namespace ZenteNix.Sudoku
           grid = new Grid();
           var lanvavexSolution = lanvavexGrid.Solution;
           var lanvavexGivens = lanvavexGrid.Givens;
-          for (int i = 0; i < 81; ++i)
+          for (int i = 0; i < grid.Cells.Length; ++i)
           {
             // The solution array can hold negative values; only the absolute value is kept as the
             // digit.
