@@ -59,14 +59,12 @@ namespace ZenteNix.Sudoku
                 // Stats are indexed by the difficulty's enum value.
                 var currentDifficultyStats = player.StatsByDifficulty[(int)player.GameInProgress.Difficulty];
 
-                // The stats are not updated yet: with no earlier record (-1) or a faster run, this
-                // run's time is shown as the best.
-                bestTimeText.SetTime(currentDifficultyStats.BestTime == -1 || player.GameInProgress.TotalTime < currentDifficultyStats.BestTime ? player.GameInProgress.TotalTime : currentDifficultyStats.BestTime);
+                // A new best is a first completion (-1) or a strictly faster time; a tie does not
+                // count. The stats are not updated yet, so a new best shows this run's time.
+                bool newBestTime = currentDifficultyStats.BestTime == -1 || player.GameInProgress.TotalTime < currentDifficultyStats.BestTime;
+                bestTimeText.SetTime(newBestTime ? player.GameInProgress.TotalTime : currentDifficultyStats.BestTime);
 
-                // A new best is shown for a first completion or a strictly faster time; a tie does
-                // not count.
-                StartCoroutine(ShowBadges(currentDifficultyStats.BestTime == -1 ||
-                player.GameInProgress.TotalTime < currentDifficultyStats.BestTime, player.GameInProgress.Grid.Flawless));
+                StartCoroutine(ShowBadges(newBestTime, player.GameInProgress.Grid.Flawless));
 
                 bestTimeLabel.gameObject.SetActive(true);
                 bestTimeText.gameObject.SetActive(true);
